@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FlyingCatsCounterController : MonoBehaviour {
+    void OnEnable()
+    {
+        InvokeRepeating("UpdateValue", 0f, 2f);
+    }
+
+    void OnDisable()
+    {
+        CancelInvoke("UpdateValue");
+    }
+
+    public void UpdateValue ()
+    {
+        Text daText = GetComponentInChildren<Text>();
+        daText.text = "x" + ProfileController.LoadData().FlyingCatsAvailable;
+    }
+}
