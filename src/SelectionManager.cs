@@ -29,16 +29,16 @@ public class SelectionManager : MonoBehaviour
     {
         switch (GM.gameState)
         {
-            case GameManager.GameState.PLAY:
+            case GameState.PLAY:
             string levelName = GM.levelSelected.ToString();
             SceneManager.LoadScene("Level" + levelName);
             break;
 
-            case GameManager.GameState.MAIN_MENU:
+            case GameState.MAIN_MENU:
             SceneManager.LoadScene("Menu");
             break;
 
-            case GameManager.GameState.STORE:
+            case GameState.STORE:
             SceneManager.LoadScene("Store");
             break;
         }
@@ -53,7 +53,7 @@ public class SelectionManager : MonoBehaviour
     {
         AM.PlaySound(clickSound);
         GM.levelSelected = level;
-        GM.SetGameState(GameManager.GameState.PLAY);
+        GM.SetGameState(GameState.PLAY);
         Profile data = ProfileController.LoadData();
         string eventName = "levelLoaded";
         Dictionary<string, object> dict = new Dictionary<string, object>();
@@ -67,13 +67,13 @@ public class SelectionManager : MonoBehaviour
     public void GoToMainMenu()
     {
         AM.PlaySound(clickSound);
-        GM.SetGameState(GameManager.GameState.MAIN_MENU);
+        GM.SetGameState(GameState.MAIN_MENU);
     }
 
     public void GoToStore()
     {
         AM.PlaySound(clickSound);
-        GM.SetGameState(GameManager.GameState.STORE);
+        GM.SetGameState(GameState.STORE);
     }
 
     public void ToggleLivesModal()

@@ -1,0 +1,9 @@
+public enum GameState
+{
+    CREDITS,
+    MAIN_MENU,
+    SELECTION,
+    SETTINGS,
+    STORE,
+    PLAY
+}
