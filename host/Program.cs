@@ -260,7 +260,7 @@ public static class Host
         Box("MovingSpikes", 11, -7, 1, 1, 0.5f, true).AddComponent<SpinnerSpikesController>().Set("isVertical", true);
         Box("Star", 13, 3, 0.5f, 0.5f, 0.5f, true);
         Box("Spikes", 11, 8, 0.25f, 1, 0.5f, true);
-        Box("Star", 13, 8.5f, 3.5f, 0.5f, 0.5f, true);
+        Box("Star", 13, 8.5f, 4.2f, 0.5f, 0.5f, true);
         if (number == 2) Box("FlyingFish", 15, 12, 0.5f, 1, 1, true);
         GameObject spring = Box("Spring", 0, 15, -0.25f, 2, 0.5f);
         spring.AddComponent<Animator>();
