@@ -103,10 +103,15 @@ namespace UnityEngine
             if (pendingScene != null) Load();
         }
 
+        // The components of type T on active objects.
+        internal static List<T> Live<T>()
+        {
+            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToList();
+        }
+
         static List<MonoBehaviour> Live()
         {
-            return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components)
-                .OfType<MonoBehaviour>().Where(b => b.enabled && b.awoken).ToList();
+            return Live<MonoBehaviour>().Where(b => b.enabled && b.awoken).ToList();
         }
 
         static void Load()
@@ -180,16 +185,21 @@ namespace UnityEngine
         // Calls a script's message by name, private too; an exception is printed and the game goes on.
         internal static void Send(Component c, string message, params object[] args)
         {
-            if (!(c is MonoBehaviour)) return;
-            string key = c.GetType().FullName + "." + message;
-            MethodInfo m;
-            if (!methods.TryGetValue(key, out m))
-            {
-                methods[key] = m = c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
+            MethodInfo m = c is MonoBehaviour ? Method(c, message) : null;
             if (m == null) return;
             try { m.Invoke(c, m.GetParameters().Length == 0 ? null : args); }
             catch (TargetInvocationException e) { Console.WriteLine("[exception] " + e.InnerException); }
+        }
+
+        internal static MethodInfo Method(Component c, string name)
+        {
+            string key = c.GetType().FullName + "." + name;
+            MethodInfo m;
+            if (!methods.TryGetValue(key, out m))
+            {
+                methods[key] = m = c.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            }
+            return m;
         }
 
         // Instantiate: copies the template's hierarchy into the scene, references to its own parts pointed at the copies.

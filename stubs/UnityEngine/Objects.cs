@@ -185,8 +185,7 @@ namespace UnityEngine
         // Runs the named coroutine to its first yield now, then one step a frame.
         public void StartCoroutine(string methodName)
         {
-            var routine = (IEnumerator)GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance
-                | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
+            var routine = (IEnumerator)Engine.Method(this, methodName).Invoke(this, null);
             if (routine.MoveNext()) Engine.routines.Add(new KeyValuePair<MonoBehaviour, IEnumerator>(this, routine));
         }
 

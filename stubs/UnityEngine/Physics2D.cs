@@ -48,11 +48,6 @@ namespace UnityEngine
         const float Skin = 1e-4f;
         internal static HashSet<Tuple<BoxCollider2D, BoxCollider2D, bool>> contacts = new HashSet<Tuple<BoxCollider2D, BoxCollider2D, bool>>();
 
-        static List<T> Live<T>() where T : Component
-        {
-            return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToList();
-        }
-
         static bool Overlap(BoxCollider2D a, BoxCollider2D b)
         {
             for (int axis = 0; axis < 2; axis++)
@@ -65,9 +60,9 @@ namespace UnityEngine
         // Moves each body one axis at a time and pushes it out of the solid colliders it meets.
         internal static void Step(float dt)
         {
-            List<BoxCollider2D> all = Live<BoxCollider2D>().Where(c => c.enabled).ToList();
+            List<BoxCollider2D> all = Engine.Live<BoxCollider2D>().Where(c => c.enabled).ToList();
             var now = new HashSet<Tuple<BoxCollider2D, BoxCollider2D, bool>>();
-            foreach (Rigidbody2D body in Live<Rigidbody2D>())
+            foreach (Rigidbody2D body in Engine.Live<Rigidbody2D>())
             {
                 BoxCollider2D own = body.GetComponent<BoxCollider2D>();
                 body.velocity.y += -9.81f * body.gravityScale * dt;
@@ -115,7 +110,7 @@ namespace UnityEngine
         {
             var hit = new RaycastHit2D();
             float best = float.MaxValue;
-            foreach (BoxCollider2D c in Live<BoxCollider2D>().Where(c => c.enabled && !c.isTrigger))
+            foreach (BoxCollider2D c in Engine.Live<BoxCollider2D>().Where(c => c.enabled && !c.isTrigger))
             {
                 float near = 0, far = distance;
                 for (int axis = 0; axis < 2; axis++)
