@@ -8,6 +8,7 @@ public class RandomShake : MonoBehaviour
     float duration = .5f;
     [SerializeField]
     float magnitude = 0.1f;
+    private Vector3 shakeOffset;
 
     IEnumerator Shake() {
         float elapsed = 0.0f;
@@ -15,7 +16,7 @@ public class RandomShake : MonoBehaviour
         while (elapsed < duration) {
             elapsed += Time.deltaTime;          
 
-            Vector3 originalCamPos = Camera.main.transform.position;
+            Vector3 originalCamPos = Camera.main.transform.position - shakeOffset;
 
             float percentComplete = elapsed / duration;         
             float damper = 1.0f - Mathf.Clamp(percentComplete, -10f, 10f);
@@ -25,11 +26,15 @@ public class RandomShake : MonoBehaviour
             
             x *= magnitude * damper;
             y *= magnitude * damper;
+            shakeOffset = new Vector3(x, y, 0);
 
             Camera.main.transform.position = new Vector3(originalCamPos.x + x, originalCamPos.y + y, originalCamPos.z);
 
             yield return null;
         }
+
+        Camera.main.transform.position -= shakeOffset;
+        shakeOffset = Vector3.zero;
     }
 
     public void PlayShake() {

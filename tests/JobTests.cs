@@ -132,6 +132,13 @@ public class JobTests : IDisposable
         Assert.Contains("Time \"10\"", Run("wait 1", "show"));
         Assert.Equal(0f, cat.position.x);
         Assert.NotEqual(spikes, Find("MovingSpikes").transform.position.y);
+        Transform view = Camera.main.transform;
+        Vector3 still = view.position;
+        view.GetComponent<CameraController>().enabled = false;
+        view.GetComponent<RandomShake>().PlayShake();
+        Run("wait 0.6");
+        Assert.InRange((view.position - still).magnitude, 0, 1e-4f);
+        view.GetComponent<CameraController>().enabled = true;
 
         Assert.Contains("Time \"8\"", Run("tap", "wait 2.35", "show"));
         Assert.True(cat.GetComponent<SpriteRenderer>().flipX);

@@ -120,6 +120,11 @@ namespace UnityEngine
             this.z = z;
         }
 
+        public static Vector3 zero
+        {
+            get { return new Vector3(0, 0, 0); }
+        }
+
         public float this[int i]
         {
             get { return i == 0 ? x : i == 1 ? y : z; }
