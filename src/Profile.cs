@@ -96,7 +96,7 @@ public class Profile
             }
             
 
-            lastTimeStamp = DateTime.Now;
+            lastTimeStamp = currentTimeStamp.AddSeconds(-secondsLeft);
 
             ProfileController.SaveData(this);
         }
