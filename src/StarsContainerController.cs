@@ -8,7 +8,7 @@ public class StarsContainerController : MonoBehaviour {
 	void Start () {
 		for (int i = 0; i < 3; i++)
         {
-            stars[i].SetActive(starsCount-- > 0);
+            stars[i].SetActive(i < starsCount);
         }
 	}
 
