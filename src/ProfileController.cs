@@ -30,10 +30,10 @@ public class ProfileController
         if(File.Exists(FilePath()))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(FilePath(), FileMode.Open);
-
-            localProfile = (Profile)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = File.Open(FilePath(), FileMode.Open))
+            {
+                localProfile = (Profile)bf.Deserialize(file);
+            }
         }
         else
         {
