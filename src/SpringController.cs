@@ -22,9 +22,12 @@ public class SpringController : MonoBehaviour {
     }
 
     void OnCollisionExit2D(Collision2D other) {
-        isJumping = false;
-        myAnimator.SetBool("IsJumping", false);
-        this.CancelInvoke();
+        if (other.gameObject.tag == "Player")
+        {
+            isJumping = false;
+            myAnimator.SetBool("IsJumping", false);
+            this.CancelInvoke();
+        }
     }
 
     private void ThrowPlayer()
