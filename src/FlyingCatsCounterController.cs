@@ -14,7 +14,6 @@ public class FlyingCatsCounterController : MonoBehaviour {
 
     public void UpdateValue ()
     {
-        Text daText = GetComponentInChildren<Text>();
-        daText.text = "x" + ProfileController.LoadData().FlyingCatsAvailable;
+        GetComponentInChildren<Text>().text = "x" + ProfileController.LoadData().FlyingCatsAvailable;
     }
 }

@@ -14,14 +14,14 @@ public class LevelBoard : MonoBehaviour {
 
     void Build(Dictionary<int, Stage> stageList)
     {
-        SelectionManager daScene = GameObject.FindGameObjectWithTag("SceneManager").GetComponent<SelectionManager>();
+        SelectionManager selectionManager = GameObject.FindGameObjectWithTag("SceneManager").GetComponent<SelectionManager>();
         for (int i = 1; i <= scenesNumber; i++)
         {
             GameObject newLevelItem = Object.Instantiate(levelItem) as GameObject;
             newLevelItem.transform.SetParent(this.transform, false);
             LevelButtonController newButton = newLevelItem.GetComponentInChildren<LevelButtonController>();
             newButton.StageIndex = i;
-            newButton.SelectionManager = daScene;
+            newButton.SelectionManager = selectionManager;
             Text levelText = newLevelItem.GetComponentInChildren<Text>();
             levelText.text = i.ToString();
             StarsContainerController newStarContainerController = newLevelItem.GetComponentInChildren<StarsContainerController>();

@@ -15,7 +15,6 @@ public class LivesCounterController : MonoBehaviour {
 
     public void UpdateLives ()
     {
-        Text daText = GetComponentInChildren<Text>();
-        daText.text = "x" + ProfileController.LoadData().RecalculateRemainingLives();
+        GetComponentInChildren<Text>().text = "x" + ProfileController.LoadData().RecalculateRemainingLives();
     }
 }

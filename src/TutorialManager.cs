@@ -65,8 +65,7 @@ public class TutorialManager : MonoBehaviour {
     private void ShowInstruction(int step)
     {
         dialogBox.gameObject.SetActive(true);
-        Text daText = dialogBox.GetComponentInChildren<Text>();
-        daText.text = messages[step];
+        dialogBox.GetComponentInChildren<Text>().text = messages[step];
         playManager.TogglePause();
     }
 }
