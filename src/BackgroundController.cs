@@ -16,7 +16,7 @@ public class BackgroundController : MonoBehaviour
         if (target)
         {
             Vector3 newPosition = new Vector3(target.position.x * parallaxFactor, myTransform.position.y, myTransform.position.z);
-            myTransform.transform.position = newPosition;
+            myTransform.position = newPosition;
         }
     }
 }

@@ -17,7 +17,7 @@ public class LevelBoard : MonoBehaviour {
         SelectionManager selectionManager = GameObject.FindGameObjectWithTag("SceneManager").GetComponent<SelectionManager>();
         for (int i = 1; i <= scenesNumber; i++)
         {
-            GameObject newLevelItem = Object.Instantiate(levelItem) as GameObject;
+            GameObject newLevelItem = Object.Instantiate(levelItem);
             newLevelItem.transform.SetParent(this.transform, false);
             LevelButtonController newButton = newLevelItem.GetComponentInChildren<LevelButtonController>();
             newButton.StageIndex = i;

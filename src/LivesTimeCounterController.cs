@@ -25,7 +25,7 @@ public class LivesTimeCounterController : MonoBehaviour {
         int time = ProfileController.LoadData().timeleft;
         int minutes = time / 60;
         int seconds = time % 60;
-        string secondsString = (seconds > 9 ? string.Empty : "0").ToString() + seconds.ToString();
+        string secondsString = (seconds > 9 ? string.Empty : "0") + seconds.ToString();
         timeleft.text = string.Format("{0}:{1}", minutes, secondsString);
     }
 }

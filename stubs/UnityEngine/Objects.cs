@@ -29,9 +29,9 @@ namespace UnityEngine
             ((target as Component)?.gameObject ?? (GameObject)target).kept = true;
         }
 
-        public static Object Instantiate(Object original)
+        public static T Instantiate<T>(T original) where T : Object
         {
-            return Engine.Clone(original, null, null);
+            return (T)Engine.Clone(original, null, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
