@@ -193,12 +193,12 @@ public class Player : MonoBehaviour
     {
         if(collision.gameObject.layer == 10)
         {
-            FlipSPrite();
+            FlipSprite();
             isFacingRight = !isFacingRight;
         }
     }
 
-    private void FlipSPrite()
+    private void FlipSprite()
     {
         mySpriteRenderer.flipX = !mySpriteRenderer.flipX;
     }
