@@ -12,7 +12,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test starts the host on a fresh world, with its own profile folder, and types what a player types.
-public class JobTests : IDisposable
+public class GameTests : IDisposable
 {
     static readonly string[] ClearLevel1 = { "click OK", "tap", "wait 0.3", "click OK", "wait 0.5", "click OK", "wait 1.9",
         "tap", "wait 2", "click OK", "wait 4", "click OK", "wait 2" };
@@ -20,7 +20,7 @@ public class JobTests : IDisposable
     readonly StringWriter console = new StringWriter();
     readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
-    public JobTests()
+    public GameTests()
     {
         Application.persistentDataPath = folder;
         Console.SetOut(console);
