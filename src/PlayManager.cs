@@ -121,8 +121,6 @@ public class PlayManager : MonoBehaviour
 
     public void GameOver()
     {
-        Player _player = player.GetComponent<Player>();
-        
         string eventName = "gameOver";
 
         var eventData = new Dictionary < string, object > ();
@@ -130,7 +128,7 @@ public class PlayManager : MonoBehaviour
         eventData.Add("timeLeft", timeleft);
         eventData.Add("level", GM.levelSelected);
         eventData.Add("stars", stars);
-        eventData.Add("usingFlyingCat", _player.IsFlyingMode);
+        eventData.Add("usingFlyingCat", player.GetComponent<Player>().IsFlyingMode);
 
         Analytics.CustomEvent(eventName, eventData);
         
